@@ -248,14 +248,14 @@ namespace ViewerAllUser.Forms
 
                 switch (eRtn)
                 {
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_MAXFILE:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_OutOfMemory:
                         MessageBox.Show("ファイルが多すぎます。\nファイルを減らしてみてください", "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_VERIFYOHASH:
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR: //these two return value are same message box.
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Parameter:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Unknown: //these two return value are same message box.
                         MessageBox.Show("ファイルの暗号化処理に失敗しました。", "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.OK:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_OK:
                     // Any return value not listed above gets the same message as OK.
                     default:
                         MessageBox.Show("ファイルを暗号化しました。" + Environment.NewLine + "暗号化したファイル保存先：" + strAftFilePass, "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -295,25 +295,25 @@ namespace ViewerAllUser.Forms
                 switch (eRtn)
                 {
                     // Both codes are reported to the user as a name clash in the output folder.
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_ENCFILE:
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_FILESEARCH:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_DecryptedFileIsAlreadyExist:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_DecryptedFolderIsAlreadyExist:
                         MessageBox.Show("同名のファイルまたはフォルダが存在するため、\n復号化できません。", "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         break;
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_PASSWORD:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_PasswordFailLocalSigneture:
                         MessageBox.Show("パスワードが間違っています。\n復号化できません。", "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         break;
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_ERRKEY:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_PasswordFailGlobalSigneture:
                         MessageBox.Show("このファイルはお使いの製品の認証鍵と異なる認証鍵で\n作成されています。復号化を中止しました。\n\n本製品の認証鍵に関しては、管理者へ連絡してください。", "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         break;
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_VERIFICATION:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_InvalidPackFile:
                         MessageBox.Show("このファイルは壊れています。\n復号化できません。", "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         break;
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_MAXFILE:
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR_VERIFYOHASH:
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR:    //these return values are same message box.
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_OutOfMemory:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Parameter:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Unknown:    //these return values are same message box.
                         MessageBox.Show("ファイルの復号化処理に失敗しました。", "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         break;
-                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.OK:
+                    case ccaCrypt.Net.ccaCryptNet.eReturnValue.er_OK:
                     default:
                         MessageBox.Show("ファイルを復号化しました。" + Environment.NewLine + "復号化したファイル保存先：" + strAftFilePass, "発見伝Select", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         // The selection is cleared after a run, so the next run needs a new
@@ -786,7 +786,7 @@ namespace ViewerAllUser.Forms
         private ccaCrypt.Net.ccaCryptNet.eReturnValue blnEncryptFile()
         {
             //排他処理を前提に暗号化処理の為の変数を作る戻り値用そ初期化
-            ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR;
+            ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Unknown;
 
             //暗号化処理の為の変数を作る
             ccaCrypt.Net.ccaCryptNet aes = new ccaCrypt.Net.ccaCryptNet();
@@ -925,7 +925,7 @@ namespace ViewerAllUser.Forms
         private ccaCrypt.Net.ccaCryptNet.eReturnValue blnDecryptFile()
         {
             //排他処理を前提に暗号化処理の為の変数を作る戻り値用そ初期化
-            ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = ccaCrypt.Net.ccaCryptNet.eReturnValue.ERR;
+            ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Unknown;
 
             //暗号化処理の為の変数を作る
             ccaCrypt.Net.ccaCryptNet aes = new ccaCrypt.Net.ccaCryptNet();
