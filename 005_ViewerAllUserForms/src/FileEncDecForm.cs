@@ -561,7 +561,7 @@ namespace ViewerAllUser.Forms
                         return DialogResult.No;
                     }
 
-                    strBefInitialDirectory = Path.GetDirectoryName(strOpenPass[0]);     // フルパスから親フォルダ取得
+                    strBefInitialDirectory = Path.GetDirectoryName(strOpenPassFull[0]);     // フルパスから親フォルダ取得
                     lblFileListViewPass.Text = strOpenPass[0];
                     if (strOpenPass.Length > 1)
                     {
@@ -611,7 +611,7 @@ namespace ViewerAllUser.Forms
                         strOpenPass = (string[])arFileInfo.ToArray(typeof(string));
                         strOpenPassFull = (string[])arFileInfoFull.ToArray(typeof(string));
 
-                        strBefInitialDirectory = Path.GetDirectoryName(strOpenPass[0]);     // フルパスから親フォルダ取得
+                        strBefInitialDirectory = Path.GetDirectoryName(strOpenPassFull[0]);     // フルパスから親フォルダ取得
                         lblFileListViewPass.Text = strOpenPass[0];
                         if (strOpenPass.Length > 1)
                         {
@@ -1033,7 +1033,7 @@ namespace ViewerAllUser.Forms
                 this.Enabled = false;
 
                 // 選択フォルダ名の開始位置(ルート指定時は先頭)
-                int intNameIdx = strPass.LastIndexOf('\\') + 1;
+                int intNameIdx = strPass.LastIndexOf(Path.DirectorySeparatorChar) + 1;
                 // For "C:\Data\Proj" the index is 8, so the names kept start at "Proj\". For a
                 // root such as "C:\" the index 3 equals the length, so it is reset to 0 and names
                 // keep the drive.
@@ -1047,7 +1047,7 @@ namespace ViewerAllUser.Forms
                 {
                     Application.DoEvents();
                     strFilePassFull.Add(strLine);
-                    strFilePass.Add(strLine.Substring(intNameIdx));
+                    strFilePass.Add(strLine.Substring(intNameIdx).Replace(Path.DirectorySeparatorChar, '\\'));
                 }
 
                 // Top-level files come first. After them, each nested folder at any depth has its
@@ -1060,13 +1060,13 @@ namespace ViewerAllUser.Forms
                     strFilePassFull.Add(strLine);
                     // Folder entries end in '\\' in the relative list but not in the full list.
                     // blnInputCheck relies on that trailing '\\' to skip them.
-                    strFilePass.Add(strLine.Substring(intNameIdx) + "\\");
+                    strFilePass.Add(strLine.Substring(intNameIdx).Replace(Path.DirectorySeparatorChar, '\\') + "\\");
 
                     foreach (string strFile in dictFiles)
                     {
                         Application.DoEvents();
                         strFilePassFull.Add(strFile);
-                        strFilePass.Add(strFile.Substring(intNameIdx));
+                        strFilePass.Add(strFile.Substring(intNameIdx).Replace(Path.DirectorySeparatorChar, '\\'));
                     }
                 }
                 dictFiles = null;
