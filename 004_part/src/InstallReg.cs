@@ -317,12 +317,10 @@ public static class InstallReg
     /// DVDの書き込み判定情報のバックアップ情報を取得する
     /// </summary>
     /// <returns>DVDの書き込み判定情報</returns>
-    public static int getRegDvdWrite_Bk()
+    public static byte[] getRegDvdWrite_Bk()
     {
         RegistryKey rk = getDvdWriteBkTarget();
-        // The DVD backup is written as Binary by setRegDvdWrite_Bk, but it is read here with an
-        // int cast. A value stored by that setter is a byte[] and will not unbox to int.
-        return (int)rk.GetValue(DVD_WRITE_KEY_BK);
+        return (byte[])rk.GetValue(DVD_WRITE_KEY_BK);
     }
 
     /// <summary>
