@@ -894,7 +894,7 @@ namespace ViewerAllUser.Forms
             }
             catch (Exception ex)
             {
-                // After an exception eRtn is still ERR, so the caller shows its failure message
+                // After an exception eRtn is still er_Unknown, so the caller shows its failure message
                 // after this one.
                 MessageBox.Show(ex.Message);
             }
