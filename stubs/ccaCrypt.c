@@ -58,13 +58,11 @@ int getEncryption(void *inData, int inSize, void *outData)
 
 int getDecryption(void *inData, int inSize, void *outData)
 {
-    int length = getDecryptionBufferSize(inData, inSize), written;
-    unsigned char *plain;
-    if (inSize < 4) return -1;
-    plain = malloc(inSize);
+    int length = getDecryptionBufferSize(inData, inSize);
+    unsigned char *plain = inSize < 4 ? NULL : malloc(inSize);
     if (plain == NULL) return -1;
-    written = cipher(0, BYTES(inData) + 4, inSize - 4, plain);
-    if (written == length) memcpy(BYTES(outData), plain, length);
+    if (cipher(0, BYTES(inData) + 4, inSize - 4, plain) == length) memcpy(BYTES(outData), plain, length);
+    else length = -1;
     free(plain);
-    return written == length ? length : -1;
+    return length;
 }

@@ -9,7 +9,7 @@
 
 void *LoadLibrary(const char *fileName)
 {
-    Dl_info self;
+    Dl_info self = { 0 };
     char path[4096];
     const char *slash;
     size_t nameLen = strlen(fileName);

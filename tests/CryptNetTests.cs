@@ -8,7 +8,7 @@ using R = ccaCrypt.Net.ccaCryptNet.eReturnValue;
 
 public class CryptNetTests
 {
-    const string Global = "ccaCrypt.Net";
+    internal const string Global = "ccaCrypt.Net";
 
     internal static string NewDir()
     {

@@ -25,11 +25,11 @@ public class FolderTests
 
         string outDir = CryptNetTests.NewDir(), back = CryptNetTests.NewDir();
         using (var c = new ccaCryptNet())
-            Assert.Equal(R.er_OK, c.doEncryptFromFiles(names, full, outDir, "pw", "ccaCrypt.Net"));
+            Assert.Equal(R.er_OK, c.doEncryptFromFiles(names, full, outDir, "pw", CryptNetTests.Global));
         string packed = Directory.GetFiles(outDir).Single();
         Assert.Matches(@"^\d{17}_Proj\.packed$", Path.GetFileName(packed));
         using (var c = new ccaCryptNet())
-            Assert.Equal(R.er_OK, c.doDecryptFromFiles(new[] { packed }, back, "pw", "ccaCrypt.Net"));
+            Assert.Equal(R.er_OK, c.doDecryptFromFiles(new[] { packed }, back, "pw", CryptNetTests.Global));
         string made = Path.Combine(Directory.GetDirectories(back).Single(), "Proj");
         Assert.Equal("top", File.ReadAllText(Path.Combine(made, "a.txt")));
         Assert.Equal("nested", File.ReadAllText(Path.Combine(made, "sub", "c.txt")));
