@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using ccaCrypt.Net;
 using Xunit;
 using R = ccaCrypt.Net.ccaCryptNet.eReturnValue;
@@ -69,6 +70,34 @@ public class CryptNetTests
         using (var c = new ccaCryptNet())
             Assert.NotEqual(R.er_OK, c.doDecryptFromFiles(new[] { fake }, back, "secret", Global));
         Assert.Empty(Directory.GetFileSystemEntries(back));
+    }
+
+    [Fact]
+    public void UnpackWritesNoStoredNameOutsideItsFolder()
+    {
+        string dir = NewDir(), outDir = NewDir(), back = NewDir();
+        File.WriteAllText(Path.Combine(dir, "a.txt"), "alpha");
+        using (var c = new ccaCryptNet())
+        {
+            Assert.Equal(R.er_OK, c.doEncryptFromFiles(new[] { "a.txt", "..\\a.txt" }, new[] { Path.Combine(dir, "a.txt"), Path.Combine(dir, "a.txt") }, outDir, "secret", Global));
+            Assert.Equal(R.er_InvalidPackFile, c.doDecryptFromFiles(Directory.GetFiles(outDir), back, "secret", Global));
+        }
+        Assert.False(File.Exists(Path.Combine(back, "a.txt")));
+    }
+
+    [Fact]
+    public void PackOfAFileThatStaysLockedFailsInsteadOfWaitingForever()
+    {
+        string dir = NewDir(), outDir = NewDir(), file = Path.Combine(dir, "a.txt");
+        File.WriteAllText(file, "alpha");
+        using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+        using (var c = new ccaCryptNet())
+        {
+            var pack = Task.Run(() => c.doEncryptFromFiles(new[] { "a.txt" }, new[] { file }, outDir, "secret", Global));
+            Assert.True(pack.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal(R.er_Parameter, pack.Result);
+        }
+        Assert.Empty(Directory.GetFileSystemEntries(outDir));
     }
 
     [Fact]

@@ -267,7 +267,7 @@ namespace ccaCrypt.Net
                         oMemoryStream.Read(temp, 0, (int)temp.Length);
                         this.aesItems[i].nowDateHeader = defEnc.GetString(temp);
                         l = -1;
-                        Int64.TryParse(this.aesItems[i].nowDateHeader, out l);
+                        if (Int64.TryParse(this.aesItems[i].nowDateHeader, out l) == false) l = -1;
                         if (l == -1) throw new System.FormatException();
                         this.dumpStr("tagAES.toField(): aesItems[" + i + "].nowDateHeader = " + this.aesItems[i].nowDateHeader);
 
@@ -303,7 +303,7 @@ namespace ccaCrypt.Net
                         this.aesItems[i].nowDateFooter = defEnc.GetString(temp);
                         this.dumpStr("tagAES.toField(): aesItems[" + i + "].nowDateFooter = " + this.aesItems[i].nowDateFooter);
                         l = -1;
-                        Int64.TryParse(this.aesItems[i].nowDateFooter, out l);
+                        if (Int64.TryParse(this.aesItems[i].nowDateFooter, out l) == false) l = -1;
                         if (l == -1) throw new System.FormatException();
                     }
 
@@ -571,7 +571,9 @@ namespace ccaCrypt.Net
             bool rv = false;
             obuf = null;
             bool bRetry = false;
-            while (bRetry == false)
+            int iRetryCount = 0;
+            // A file that still cannot be read after 25 tries, about five seconds, is given up.
+            while (bRetry == false && iRetryCount++ < 25)
             {
                 try
                 {
@@ -733,7 +735,7 @@ namespace ccaCrypt.Net
                         rv = this.aes.decrypt(ref inbuf, localSigneture, globalSigneture);
                         if (rv != eReturnValue.er_OK) return rv;
 
-                        if (i == 0) Directory.CreateDirectory(cpDir);
+                        if (Directory.Exists(cpDir) == false) Directory.CreateDirectory(cpDir);
                         int cloop;
                         for (cloop = 0; cloop < this.aes.aesItems.Length; cloop++)
                         {
@@ -748,6 +750,10 @@ namespace ccaCrypt.Net
                             {
                                 orgFleName = cpDir + @"\" + orgPath + @"\" + orgFleName;
                                 orgPath = cpDir + @"\" + orgPath;
+                                if (Path.GetFullPath(orgFleName).StartsWith(Path.GetFullPath(cpDir) + Path.DirectorySeparatorChar, StringComparison.Ordinal) == false)
+                                {
+                                    return eReturnValue.er_InvalidPackFile;
+                                }
                                 if (Directory.Exists(orgPath) == true && cloop == 0)
                                 {
                                     return eReturnValue.er_DecryptedFolderIsAlreadyExist;
