@@ -2,8 +2,7 @@
    AES-128-CBC through OpenSSL's libcrypto. An encrypted buffer is the input's length
    (4 bytes, little-endian) followed by the ciphertext of the input.
    ccaCryptIF calls these exports through calli stubs that hand over the managed byte[]
-   references themselves, so their bytes are reached through Mono's mono_array_addr_with_size.
-   Linked at a low address (-Ttext-segment) because ccaCryptIF keeps each entry address in an int. */
+   references themselves, so their bytes are reached through Mono's mono_array_addr_with_size. */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>

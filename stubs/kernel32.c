@@ -7,6 +7,9 @@
 #include <string.h>
 #include <strings.h>
 
+/* A static object, so that dladdr finds this copy of the library even when another copy is loaded. */
+static const char anchor = 0;
+
 void *LoadLibrary(const char *fileName)
 {
     Dl_info self = { 0 };
@@ -16,7 +19,7 @@ void *LoadLibrary(const char *fileName)
     int dirLen = 0;
 
     if (nameLen > 4 && strcasecmp(fileName + nameLen - 4, ".dll") == 0) nameLen -= 4;
-    if (dladdr((void *)LoadLibrary, &self) && (slash = strrchr(self.dli_fname, '/')) != NULL)
+    if (dladdr(&anchor, &self) && (slash = strrchr(self.dli_fname, '/')) != NULL)
         dirLen = (int)(slash - self.dli_fname + 1);
     snprintf(path, sizeof path, "%.*slib%.*s.so", dirLen, self.dli_fname, (int)nameLen, fileName);
     return dlopen(path, RTLD_NOW);

@@ -30,6 +30,18 @@ public class CryptIFTests
             Assert.NotEqual(input, back);
         }
     }
+
+    [Fact]
+    public void WithoutTheNativeLibraryConstructionFails()
+    {
+        // The wrapper and the kernel32 stand-in alone, loaded from a folder that lacks libccaCrypt.so.
+        string dir = CryptNetTests.NewDir(), bin = AppDomain.CurrentDomain.BaseDirectory;
+        foreach (string name in new[] { "ccaCryptIF.dll", "ccaCryptIF.dll.config", "libkernel32.so" })
+            File.Copy(Path.Combine(bin, name), Path.Combine(dir, name));
+        AppDomain domain = AppDomain.CreateDomain("withoutLibrary", null, new AppDomainSetup { ApplicationBase = dir });
+        Exception e = Assert.ThrowsAny<Exception>(() => domain.CreateInstanceFromAndUnwrap(Path.Combine(dir, "ccaCryptIF.dll"), "ccaCryptIF.ccaCryptIF"));
+        Assert.IsType<DllNotFoundException>(e.InnerException ?? e);
+    }
 }
 
 [Collection("Registry")]

@@ -38,6 +38,7 @@ namespace ccaCryptIF
 		public ccaCryptIF()
 		{
 			this.hccaCrypt = LoadLibrary("ccaCrypt.dll");
+			if(this.hccaCrypt==IntPtr.Zero) throw new DllNotFoundException("ccaCrypt.dll");
 			this.msetKey = (CCAsetKey)MethodGen(typeof(CCAsetKey),"setKey");
 			this.mgetEncryptionBufferSize = (CCAgetEncryptionBufferSize)MethodGen(typeof(CCAgetEncryptionBufferSize),"getEncryptionBufferSize");
 			this.mgetDecryptionBufferSize = (CCAgetDecryptionBufferSize)MethodGen(typeof(CCAgetDecryptionBufferSize),"getDecryptionBufferSize");
@@ -105,7 +106,10 @@ namespace ccaCryptIF
 				// The entry address is fixed into the IL as a constant, so each delegate stays
 				// tied to the address found here and can be called only while the library stays
 				// loaded.
-				ilGen.Emit(OpCodes.Ldc_I4,(int)GetProcAddress(this.hccaCrypt,methodName));	//src address
+				IntPtr procAddress = GetProcAddress(this.hccaCrypt,methodName);
+				if(procAddress==IntPtr.Zero) throw new EntryPointNotFoundException(methodName);
+				ilGen.Emit(OpCodes.Ldc_I8,procAddress.ToInt64());	//src address
+				ilGen.Emit(OpCodes.Conv_I);
 				// Arguments go on the stack before the address; the native export must use stdcall
 				// and match the delegate signature exactly.
 				ilGen.EmitCalli(OpCodes.Calli,CallingConvention.StdCall,methodInfo.ReturnType,typeParams);			//call API
