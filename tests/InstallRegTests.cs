@@ -17,7 +17,7 @@ public class InstallRegTests
     {
         byte[] usb = { 1, 2, 3 }, sender = Encoding.UTF8.GetBytes("a@example.com");
         InstallReg.setRegSecureList(usb);
-        Assert.Throws<NullReferenceException>(() => InstallReg.getRegWork());
+        Assert.Null(InstallReg.getRegWork());
         InstallReg.setRegWork(@"D:\work");
         InstallReg.setRegSenderMail(sender);
 

@@ -155,9 +155,9 @@ public static class InstallReg
     public static string getRegWork()
     {
         RegistryKey rk = getRegCcaHakkendenTarget();
-        // ToString is called on the raw value. An absent Work value gives null here and throws
-        // instead of returning null. The extra string cast has no effect once ToString has run.
-        return (string)rk.GetValue(SELECT_WORK_KEY).ToString();
+        // ToString is called on the raw value; an absent Work value returns null. The extra string
+        // cast has no effect once ToString has run.
+        return (string)rk.GetValue(SELECT_WORK_KEY)?.ToString();
     }
 
     public static byte[] getRegLogFlg()
@@ -840,9 +840,9 @@ public static class InstallReg
         {
             // DeleteSubKeyTree removes the product key together with every value under it. That
             // covers the licence values, the mail settings and all the backup values, because all
-            // of them are stored at this one path. It throws if the product subkey itself is
-            // absent, even though the parent key was found.
-            registry.DeleteSubKeyTree(@"発見伝");
+            // of them are stored at this one path. A product subkey that is already absent is
+            // passed over.
+            registry.DeleteSubKeyTree(@"発見伝", false);
             // Flush forces the deletion to be written out before the handle is closed.
             registry.Flush();
             registry.Close();
@@ -854,7 +854,7 @@ public static class InstallReg
             @"SOFTWARE\ZenveTo", true);
         if (registry != null)
         {
-            registry.DeleteSubKeyTree(@"発見伝");
+            registry.DeleteSubKeyTree(@"発見伝", false);
             registry.Flush();
             registry.Close();
         }
