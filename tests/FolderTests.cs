@@ -2,6 +2,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using ccaCrypt.Net;
 using ViewerAllUser.Forms;
 using Xunit;
@@ -33,5 +34,25 @@ public class FolderTests
         string made = Path.Combine(Directory.GetDirectories(back).Single(), "Proj");
         Assert.Equal("top", File.ReadAllText(Path.Combine(made, "a.txt")));
         Assert.Equal("nested", File.ReadAllText(Path.Combine(made, "sub", "c.txt")));
+    }
+
+    [Fact]
+    public void WindowTakesNoClicksWhileItPacks()
+    {
+        string dir = CryptNetTests.NewDir(), file = Path.Combine(dir, "a.txt");
+        File.WriteAllText(file, "alpha");
+        using (var form = new FileEncDecForm())
+        {
+            var values = new object[] { "strBefFileList", new[] { "a.txt" }, "strBefFileListFull", new[] { file }, "strAftFilePass", CryptNetTests.NewDir(), "strHkPassWord", "pw" };
+            for (int i = 0; i < values.Length; i += 2)
+                typeof(FileEncDecForm).GetField((string)values[i], BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, values[i + 1]);
+            form.Show();
+            // Runs at the first message pump of the progress reports, as a click would.
+            bool enabledWhilePacking = true;
+            form.BeginInvoke((MethodInvoker)(() => enabledWhilePacking = form.Enabled));
+            Assert.Equal(R.er_OK, typeof(FileEncDecForm).GetMethod("blnEncryptFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null));
+            Assert.False(enabledWhilePacking);
+            Assert.True(form.Enabled);
+        }
     }
 }

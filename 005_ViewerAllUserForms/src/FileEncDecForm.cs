@@ -794,6 +794,10 @@ namespace ViewerAllUser.Forms
 
             try
             {
+                // The form is disabled for the run so the DoEvents calls of the progress reports
+                // cannot start another button handler. The finally block enables it again.
+                this.Enabled = false;
+
                 // 進捗画面を表示
                 fmPrg = new fmProgress();
                 fmPrg.DesktopLocation = this.DesktopLocation;
@@ -901,6 +905,7 @@ namespace ViewerAllUser.Forms
             finally
             {
                 System.Windows.Forms.Cursor.Current = Cursors.Default;
+                this.Enabled = true;
                 fmPrg.Close();
                 fmPrg.Dispose();
                 // With fmPrg null, any progress event that arrives later returns at the guard in
@@ -933,6 +938,10 @@ namespace ViewerAllUser.Forms
 
             try
             {
+                // The form is disabled for the run so the DoEvents calls of the progress reports
+                // cannot start another button handler. The finally block enables it again.
+                this.Enabled = false;
+
                 // 進捗画面を表示
                 fmPrg = new fmProgress();
                 fmPrg.DesktopLocation = this.DesktopLocation;
@@ -954,6 +963,7 @@ namespace ViewerAllUser.Forms
             finally
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+                this.Enabled = true;
                 fmPrg.Close();
                 fmPrg.Dispose();
                 fmPrg = null;
@@ -1073,11 +1083,12 @@ namespace ViewerAllUser.Forms
                 dictSubFolders = null;
                 bRtn = true;
             }
-            catch
+            catch (Exception ex)
             {
                 // Any exception during the scan, such as a folder that cannot be read, makes the
-                // whole scan fail. The lists may already be partly filled, but the caller then
-                // returns No and does not use them.
+                // whole scan fail and is shown. The lists may already be partly filled, but the
+                // caller then returns No and does not use them.
+                MessageBox.Show(ex.Message);
                 bRtn = false;
             }
             finally
