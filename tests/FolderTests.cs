@@ -43,9 +43,11 @@ public class FolderTests
         File.WriteAllText(file, "alpha");
         using (var form = new FileEncDecForm())
         {
-            var values = new object[] { "strBefFileList", new[] { "a.txt" }, "strBefFileListFull", new[] { file }, "strAftFilePass", CryptNetTests.NewDir(), "strHkPassWord", "pw" };
-            for (int i = 0; i < values.Length; i += 2)
-                typeof(FileEncDecForm).GetField((string)values[i], BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, values[i + 1]);
+            void Set(string field, object value) => typeof(FileEncDecForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, value);
+            Set("strBefFileList", new[] { "a.txt" });
+            Set("strBefFileListFull", new[] { file });
+            Set("strAftFilePass", CryptNetTests.NewDir());
+            Set("strHkPassWord", "pw");
             form.Show();
             // Runs at the first message pump of the progress reports, as a click would.
             bool enabledWhilePacking = true;

@@ -938,8 +938,7 @@ namespace ViewerAllUser.Forms
 
             try
             {
-                // The form is disabled for the run so the DoEvents calls of the progress reports
-                // cannot start another button handler. The finally block enables it again.
+                // Disabled for the run, as in blnEncryptFile.
                 this.Enabled = false;
 
                 // 進捗画面を表示
