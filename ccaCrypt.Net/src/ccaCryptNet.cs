@@ -32,14 +32,14 @@ namespace ccaCrypt.Net
             public tagHeader aesHead;
             public tagItem[] aesItems;
 
-            private delProgress d;
+            private delProgress progressHandler;
             public event delProgress evtProgress
             {
                 add{
-                    d += value;
+                    progressHandler += value;
                 }
                 remove{
-                    d -= value;
+                    progressHandler -= value;
                 }
             }
 
@@ -81,7 +81,7 @@ namespace ccaCrypt.Net
                     int iTotalCountLen = defEnc.GetBytes(aesHead.totalCount).Length;
                     int iLocalSignetureLen = defEnc.GetBytes(aesHead.localSigneture).Length;
                     int iGlobalSignetureLen = defEnc.GetBytes(aesHead.globalSigneture).Length;
-                    int iTotalLen = (sizeof(Int32)) + iTotalCountLen + sizeof(Int32) + iLocalSignetureLen + sizeof(Int32) + iGlobalSignetureLen; ;
+                    int iTotalLen = (sizeof(Int32)) + iTotalCountLen + sizeof(Int32) + iLocalSignetureLen + sizeof(Int32) + iGlobalSignetureLen;
 
                     dumpStr("tagAES.toByte(): tagAES.aesHead parameter length list");
                     dumpStr("tagAES.toByte():     totalCountLen = " + iTotalCountLen);
@@ -94,7 +94,7 @@ namespace ccaCrypt.Net
                     int[] iDataLen = new int[aesItems.Length];
                     for (i = 0; i < aesItems.Length; i++)
                     {
-                        if (d != null) { d((int)aesItems.Length, (int)(i + 1), "メモリ確保..." + Path.GetFileName(aesItems[i].orgFileName)); }
+                        if (progressHandler != null) { progressHandler(aesItems.Length, i + 1, "メモリ確保..." + Path.GetFileName(aesItems[i].orgFileName)); }
 
                         iNowDateHeaderLen[i] = defEnc.GetBytes(aesItems[i].nowDateHeader).Length;
                         iorgFileNameLen[i] = defEnc.GetBytes(aesItems[i].orgFileName).Length;
@@ -130,7 +130,7 @@ namespace ccaCrypt.Net
 
                     for (i = 0; i < aesItems.Length; i++)
                     {
-                        if (d != null) { d((int)aesItems.Length, (int)(i + 1), "マッピング中..." + Path.GetFileName(aesItems[i].orgFileName)); }
+                        if (progressHandler != null) { progressHandler(aesItems.Length, i + 1, "マッピング中..." + Path.GetFileName(aesItems[i].orgFileName)); }
 
                         oMemoryStream.Write(BitConverter.GetBytes(iNowDateHeaderLen[i]), 0, (sizeof(Int32)));
                         oMemoryStream.Write(defEnc.GetBytes(aesItems[i].nowDateHeader), 0, iNowDateHeaderLen[i]);
@@ -198,51 +198,45 @@ namespace ccaCrypt.Net
                     if (string.IsNullOrEmpty(globalSigneture) == true) throw new System.ArgumentException();
                     oMemoryStream = new MemoryStream(ibuf);
 
-                    temp = null;
                     temp = new byte[(sizeof(Int32))];
-                    oMemoryStream.Read(temp, 0, (int)temp.Length);
+                    oMemoryStream.Read(temp, 0, temp.Length);
                     int iCheckLen = defEnc.GetBytes(globalSigneture).Length;
                     dumpStr("tagAES.toField(): checkStringLen = " + iCheckLen);
                     int iSignstureLen = BitConverter.ToInt32(temp,0);
                     if (iCheckLen != iSignstureLen) throw new System.IO.IOException();
                     dumpStr("tagAES.toField(): globalSigneture string length compare OK");
 
-                    temp = null;
                     temp = new byte[iSignstureLen];
-                    oMemoryStream.Read(temp, 0, (int)temp.Length);
+                    oMemoryStream.Read(temp, 0, temp.Length);
                     string strSigneture = defEnc.GetString(temp);
                     dumpStr("tagAES.toField(): parameter globalSigneture read");
                     if ( strSigneture != globalSigneture ) throw new System.IO.IOException();
                     dumpStr("tagAES.toField(): globalSigneture string compare OK");
                     this.aesHead.globalSigneture = strSigneture;
 
-                    temp = null;
                     temp = new byte[(sizeof(Int32))];
-                    oMemoryStream.Read(temp, 0, (int)temp.Length);
+                    oMemoryStream.Read(temp, 0, temp.Length);
                     iCheckLen = defEnc.GetBytes(localSigneture).Length;
                     dumpStr("tagAES.toField(): checkStringLen = " + iCheckLen);
                     iSignstureLen = BitConverter.ToInt32(temp, 0);
                     if (iCheckLen != iSignstureLen) throw new System.Security.Authentication.AuthenticationException();
                     dumpStr("tagAES.toField(): localSigneture string length compare OK");
 
-                    temp = null;
                     temp = new byte[iSignstureLen];
-                    oMemoryStream.Read(temp, 0, (int)temp.Length);
+                    oMemoryStream.Read(temp, 0, temp.Length);
                     strSigneture = defEnc.GetString(temp);
                     dumpStr("tagAES.toField(): parameter localSigneture read");
                     if (strSigneture != localSigneture) throw new System.Security.Authentication.AuthenticationException();
                     dumpStr("tagAES.toField(): localSigneture string compare OK");
                     this.aesHead.localSigneture = strSigneture;
 
-                    temp = null;
                     temp = new byte[(sizeof(Int32))];
-                    oMemoryStream.Read(temp, 0, (int)temp.Length);
+                    oMemoryStream.Read(temp, 0, temp.Length);
                     int ibuf_totalCountLen = BitConverter.ToInt32(temp, 0);
                     dumpStr("tagAES.toField(): ibuf_totalCountLen = " + ibuf_totalCountLen);
 
-                    temp = null;
                     temp = new byte[ibuf_totalCountLen];
-                    oMemoryStream.Read(temp, 0, (int)temp.Length);
+                    oMemoryStream.Read(temp, 0, temp.Length);
                     this.aesHead.totalCount = defEnc.GetString(temp);
                     int iTotalCount = -1;
                     Int32.TryParse(this.aesHead.totalCount, out iTotalCount);
@@ -255,54 +249,44 @@ namespace ccaCrypt.Net
                     {
                         Array.Resize<tagItem>(ref aesItems, aesItems.Length + 1);
 
-                        if (d != null) { d((int)objCount, (int)(i + 1), "メモリ確保...#" + oMemoryStream.Position); }
+                        if (progressHandler != null) { progressHandler(objCount, i + 1, "メモリ確保...#" + oMemoryStream.Position); }
 
-                        temp = null;
                         temp = new byte[(sizeof(Int32))];
-                        oMemoryStream.Read(temp, 0, (int)temp.Length);
+                        oMemoryStream.Read(temp, 0, temp.Length);
                         int ibuf_NowDateHeaderLen = BitConverter.ToInt32(temp, 0);
 
-                        temp = null;
                         temp = new byte[ibuf_NowDateHeaderLen];
-                        oMemoryStream.Read(temp, 0, (int)temp.Length);
+                        oMemoryStream.Read(temp, 0, temp.Length);
                         this.aesItems[i].nowDateHeader = defEnc.GetString(temp);
-                        l = -1;
                         if (Int64.TryParse(this.aesItems[i].nowDateHeader, out l) == false) l = -1;
                         if (l == -1) throw new System.FormatException();
                         this.dumpStr("tagAES.toField(): aesItems[" + i + "].nowDateHeader = " + this.aesItems[i].nowDateHeader);
 
-                        temp = null;
                         temp = new byte[(sizeof(Int32))];
-                        oMemoryStream.Read(temp, 0, (int)temp.Length);
+                        oMemoryStream.Read(temp, 0, temp.Length);
                         int ibuf_orgFileNameLen = BitConverter.ToInt32(temp, 0);
 
-                        temp = null;
                         temp = new byte[ibuf_orgFileNameLen];
-                        oMemoryStream.Read(temp, 0, (int)temp.Length);
+                        oMemoryStream.Read(temp, 0, temp.Length);
                         this.aesItems[i].orgFileName = defEnc.GetString(temp);
                         this.dumpStr("tagAES.toField(): aesItems[" + i + "].orgFileName = " + this.aesItems[i].orgFileName);
 
-                        temp = null;
                         temp = new byte[(sizeof(Int32))];
-                        oMemoryStream.Read(temp, 0, (int)temp.Length);
+                        oMemoryStream.Read(temp, 0, temp.Length);
                         int ibuf_dataLen = BitConverter.ToInt32(temp, 0);
 
-                        temp = null;
                         this.aesItems[i].data = new byte[ibuf_dataLen];
-                        oMemoryStream.Read(this.aesItems[i].data, 0, (int)this.aesItems[i].data.Length);
+                        oMemoryStream.Read(this.aesItems[i].data, 0, this.aesItems[i].data.Length);
                         this.dumpStr("tagAES.toField(): ibuf_dataLen = " + ibuf_dataLen);
 
-                        temp = null;
                         temp = new byte[(sizeof(Int32))];
-                        oMemoryStream.Read(temp, 0, (int)temp.Length);
+                        oMemoryStream.Read(temp, 0, temp.Length);
                         int ibuf_NowDateFooterLen = BitConverter.ToInt32(temp, 0);
 
-                        temp = null;
                         temp = new byte[ibuf_NowDateFooterLen];
-                        oMemoryStream.Read(temp, 0, (int)temp.Length);
+                        oMemoryStream.Read(temp, 0, temp.Length);
                         this.aesItems[i].nowDateFooter = defEnc.GetString(temp);
                         this.dumpStr("tagAES.toField(): aesItems[" + i + "].nowDateFooter = " + this.aesItems[i].nowDateFooter);
-                        l = -1;
                         if (Int64.TryParse(this.aesItems[i].nowDateFooter, out l) == false) l = -1;
                         if (l == -1) throw new System.FormatException();
                     }
@@ -368,7 +352,7 @@ namespace ccaCrypt.Net
                     rv = this.toByte(out ibuf);
                     if (rv != eReturnValue.er_OK) return rv;
 
-                    if (d != null) { d((int)int.Parse(aesHead.totalCount), (int)int.Parse(aesHead.totalCount), "暗号化中..."); }
+                    if (progressHandler != null) { progressHandler(int.Parse(aesHead.totalCount), int.Parse(aesHead.totalCount), "暗号化中..."); }
 
                     int size = ibuf.Length / 1024 / 1024;
                     MemoryFailPoint oMemoryFailPoint = new MemoryFailPoint(size == 0 ? 1 : size);
@@ -391,7 +375,7 @@ namespace ccaCrypt.Net
                     int loopCnt;
                     for (loopCnt = 0; loopCnt < loopCount; loopCnt++)
                     {
-                        if (d != null) { d((int)loopCount, (int)(loopCnt + 1), "暗号化処理中"); }
+                        if (progressHandler != null) { progressHandler(loopCount, loopCnt + 1, "暗号化処理中"); }
 
                         cStream.Write(ibuf, offset, smallSize);
                         offset += smallSize;
@@ -399,7 +383,7 @@ namespace ccaCrypt.Net
 
                     if (offset != ibuf.Length)
                     {
-                        cStream.Write(ibuf, offset, (int)(ibuf.Length - offset));
+                        cStream.Write(ibuf, offset, ibuf.Length - offset);
                     }
 
                     cStream.FlushFinalBlock();
@@ -457,7 +441,7 @@ namespace ccaCrypt.Net
                 byte[] obuf = null;
                 try
                 {
-                    if (d != null) { d((int)int.Parse(aesHead.totalCount), (int)int.Parse(aesHead.totalCount), "復号化中..."); }
+                    if (progressHandler != null) { progressHandler(int.Parse(aesHead.totalCount), int.Parse(aesHead.totalCount), "復号化中..."); }
                     aes = new RijndaelManaged();
                     aes.Mode = CipherMode.CBC;
                     aes.BlockSize = 128;
@@ -474,7 +458,6 @@ namespace ccaCrypt.Net
                     oMemoryFailPoint.Dispose();
                     oMemoryFailPoint = null;
 
-                    obuf = new byte[stream.ToArray().Length];
                     obuf = stream.ToArray();
                     rv = this.toField(ref obuf, localSigneture, globalSigneture);
                 }
@@ -521,8 +504,8 @@ namespace ccaCrypt.Net
             er_Unknown = 99
         }
 
-        private delProgress c;
-        public event delProgress evtProgress{[MethodImpl(MethodImplOptions.Synchronized)]add{c += value;}[MethodImpl(MethodImplOptions.Synchronized)]remove{c -= value;}}
+        private delProgress progressHandler;
+        public event delProgress evtProgress{[MethodImpl(MethodImplOptions.Synchronized)]add{progressHandler += value;}[MethodImpl(MethodImplOptions.Synchronized)]remove{progressHandler -= value;}}
 
         private byte[] key = new byte[16];
         private byte[] iv = new byte[16];
@@ -563,17 +546,17 @@ namespace ccaCrypt.Net
 
         void aes_evtProgress(int totalCount, int currentCount, string fName)
         {
-            if (c != null) c((int)totalCount, (int)currentCount, fName);
+            if (progressHandler != null) progressHandler(totalCount, currentCount, fName);
         }
 
         private bool readBytesFromFile(string fname, out byte[] obuf)
         {
             bool rv = false;
             obuf = null;
-            bool bRetry = false;
+            bool bRead = false;
             int iRetryCount = 0;
             // A file that still cannot be read after 25 tries, about five seconds, is given up.
-            while (bRetry == false && iRetryCount++ < 25)
+            while (bRead == false && iRetryCount++ < 25)
             {
                 try
                 {
@@ -583,7 +566,7 @@ namespace ccaCrypt.Net
                         return rv;
                     }
                     obuf = File.ReadAllBytes(fname);
-                    bRetry = true;
+                    bRead = true;
                     rv = true;
                 }
                 catch (Exception)
@@ -629,7 +612,7 @@ namespace ccaCrypt.Net
                 int i;
                 for (i = 0; i < inFilesFull.Length; i++)
                 {
-                    if (c != null) { c((int)inFiles.Length, (int)(iCount + 1), "読み込み中..." + inFiles[i]); }
+                    if (progressHandler != null) { progressHandler(inFiles.Length, iCount + 1, "読み込み中..." + inFiles[i]); }
 
                     Array.Resize<tagAES.tagItem>(ref this.aes.aesItems, this.aes.aesItems.Length+1);
 
@@ -740,7 +723,7 @@ namespace ccaCrypt.Net
                         for (cloop = 0; cloop < this.aes.aesItems.Length; cloop++)
                         {
                             fname = DateTime.Now.ToString("yyyyMMddHHmmssfff");
-                            if (c != null) { c((int)this.aes.aesItems.Length, (int)(cloop + 1), "書込み中..." + this.aes.aesItems[cloop].orgFileName); }
+                            if (progressHandler != null) { progressHandler(this.aes.aesItems.Length, cloop + 1, "書込み中..." + this.aes.aesItems[cloop].orgFileName); }
                             b_mkDir = false;
                             if (this.aes.aesItems[cloop].orgFileName[this.aes.aesItems[cloop].orgFileName.Length-1] == '\\') b_mkDir = true;
                             orgPath = Path.GetDirectoryName(this.aes.aesItems[cloop].orgFileName);
@@ -778,7 +761,7 @@ namespace ccaCrypt.Net
             catch (Exception e)
             {
                 rv = eReturnValue.er_Unknown;
-                this.aes.dumpStr("ccaCryptNet.doEncryptFromFiles(): " + e.ToString());
+                this.aes.dumpStr("ccaCryptNet.doDecryptFromFiles(): " + e.ToString());
             }
             finally
             {
