@@ -51,13 +51,13 @@ public static class InstallReg
     private const string AUTO_RUN_REG_NO_DRIVE_TYPE_KEY_BK = "NoDriveTypeAutoRun";
     private const string USB_NOT_WRITE_PATH =
         @"System\CurrentControlSet\Control\StorageDevicePolicies";
-    private const string USB_NOT_WHITE_KEY = "WriteProtect";
+    private const string USB_NOT_WRITE_KEY = "WriteProtect";
     private const string USB_NOT_WRITE_PATH_BK = @"SOFTWARE\ZenveTo\発見伝";
     /// <summary>
-    /// This constant is never referenced. The backup methods use USB_NOT_WHITE_KEY, which holds the
+    /// This constant is never referenced. The backup methods use USB_NOT_WRITE_KEY, which holds the
     /// same text.
     /// </summary>
-    private const string USB_NOT_WHITE_KEY_BK = "WriteProtect";
+    private const string USB_NOT_WRITE_KEY_BK = "WriteProtect";
 
     private const string DEVICE_ENABLE_PATH = @"SOFTWARE\ZenveTo\発見伝";
     private const string DEVICE_ENABLE_KEY = "Mouse";
@@ -155,9 +155,8 @@ public static class InstallReg
     public static string getRegWork()
     {
         RegistryKey rk = getRegCcaHakkendenTarget();
-        // ToString is called on the raw value; an absent Work value returns null. The extra string
-        // cast has no effect once ToString has run.
-        return (string)rk.GetValue(SELECT_WORK_KEY)?.ToString();
+        // ToString is called on the raw value; an absent Work value returns null.
+        return rk.GetValue(SELECT_WORK_KEY)?.ToString();
     }
 
     public static byte[] getRegLogFlg()
@@ -260,7 +259,7 @@ public static class InstallReg
     public static int getRegUsbNotWrite()
     {
         RegistryKey rk = getRegUsbNotWriteTarget();
-        return (int)rk.GetValue(USB_NOT_WHITE_KEY);
+        return (int)rk.GetValue(USB_NOT_WRITE_KEY);
     }
 
     /// <summary>
@@ -270,7 +269,7 @@ public static class InstallReg
     public static byte[] getRegUsbNotWrite_Bk()
     {
         RegistryKey rk = getRegUsbNotWriteBkTarget();
-        return (byte[])rk.GetValue(USB_NOT_WHITE_KEY);
+        return (byte[])rk.GetValue(USB_NOT_WRITE_KEY);
     }
 
     /// <summary>
@@ -560,7 +559,7 @@ public static class InstallReg
     {
         RegistryKey rk = setRegUsbNotWriteTarget();
         // The value is stored as DWord so that getRegUsbNotWrite can unbox it to int.
-        rk.SetValue(USB_NOT_WHITE_KEY, writeProtect, RegistryValueKind.DWord);
+        rk.SetValue(USB_NOT_WRITE_KEY, writeProtect, RegistryValueKind.DWord);
     }
 
     /// <summary>
@@ -570,7 +569,7 @@ public static class InstallReg
     public static void setRegUsbNotWrite_Bk(byte[] writeProtect_Bk)
     {
         RegistryKey rk = setRegUsbNotWriteBkTarget();
-        rk.SetValue(USB_NOT_WHITE_KEY, writeProtect_Bk, RegistryValueKind.Binary);
+        rk.SetValue(USB_NOT_WRITE_KEY, writeProtect_Bk, RegistryValueKind.Binary);
     }
 
     /// <summary>
@@ -597,21 +596,21 @@ public static class InstallReg
     /// <summary>
     /// レジストリに内蔵FDDの書き込み判定情報を書込む
     /// </summary>
-    /// <param name="dvdWrite">内蔵FDDの書き込み判定情報</param>
-    public static void setRegInnerFDWrite(int dvdWrite)
+    /// <param name="fdWrite">内蔵FDDの書き込み判定情報</param>
+    public static void setRegInnerFDWrite(int fdWrite)
     {
         RegistryKey rk = setFDBuiltinWriteTarget();
-        rk.SetValue(FD_WRITE_KEY, dvdWrite, RegistryValueKind.DWord);
+        rk.SetValue(FD_WRITE_KEY, fdWrite, RegistryValueKind.DWord);
     }
 
     /// <summary>
     /// レジストリにUSBFDDの書き込み判定情報を書込む
     /// </summary>
-    /// <param name="dvdWrite">USBFDDの書き込み判定情報</param>
-    public static void setRegUSBFDWrite(int dvdWrite)
+    /// <param name="fdWrite">USBFDDの書き込み判定情報</param>
+    public static void setRegUSBFDWrite(int fdWrite)
     {
         RegistryKey rk = setFDUSBWriteTarget();
-        rk.SetValue(FD_WRITE_KEY, dvdWrite, RegistryValueKind.DWord);
+        rk.SetValue(FD_WRITE_KEY, fdWrite, RegistryValueKind.DWord);
     }
 
     /// <summary>
@@ -759,7 +758,7 @@ public static class InstallReg
     {
         RegistryKey rk = getRegUsbNotWriteTarget();
         // This removes the live StorageDevicePolicies value, not the product's backup copy.
-        rk.DeleteValue(USB_NOT_WHITE_KEY, false);
+        rk.DeleteValue(USB_NOT_WRITE_KEY, false);
     }
 
     /// <summary>
@@ -768,7 +767,7 @@ public static class InstallReg
     public static void delRegUsbNotWrite_Bk()
     {
         RegistryKey rk = getRegUsbNotWriteBkTarget();
-        rk.DeleteValue(USB_NOT_WHITE_KEY, false);
+        rk.DeleteValue(USB_NOT_WRITE_KEY, false);
     }
 
     /// <summary>
