@@ -52,7 +52,7 @@ public class FolderTests
             // Runs at the first message pump of the progress reports, as a click would.
             bool enabledWhilePacking = true;
             form.BeginInvoke((MethodInvoker)(() => enabledWhilePacking = form.Enabled));
-            Assert.Equal(R.er_OK, typeof(FileEncDecForm).GetMethod("blnEncryptFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null));
+            Assert.Equal(R.er_OK, typeof(FileEncDecForm).GetMethod("EncryptFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null));
             Assert.False(enabledWhilePacking);
             Assert.True(form.Enabled);
         }

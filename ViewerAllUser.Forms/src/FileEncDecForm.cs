@@ -242,7 +242,7 @@ namespace ViewerAllUser.Forms
             if (blnOpenPassWord.Equals(true))
             {
                 //執行暗号
-                ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = blnEncryptFile();
+                ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = EncryptFile();
 
                 //執行結果
 
@@ -289,7 +289,7 @@ namespace ViewerAllUser.Forms
             if (blnOpenPassWord.Equals(true))
             {
                 //執行複合
-                ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = blnDecryptFile();
+                ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = DecryptFile();
 
                 //執行結果
                 switch (eRtn)
@@ -783,7 +783,7 @@ namespace ViewerAllUser.Forms
         /// <summary>
         /// ccaCrypt.Netの暗号化処理メインを呼び出します
         /// </summary>
-        private ccaCrypt.Net.ccaCryptNet.eReturnValue blnEncryptFile()
+        private ccaCrypt.Net.ccaCryptNet.eReturnValue EncryptFile()
         {
             //排他処理を前提に暗号化処理の為の変数を作る戻り値用そ初期化
             ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Unknown;
@@ -820,9 +820,7 @@ namespace ViewerAllUser.Forms
                     strBefFileList[i] = null;
                     strBefFileListFull[i] = null;
                 }
-                strBefFileList = null;
                 strBefFileList = new string[0];
-                strBefFileListFull = null;
                 strBefFileListFull = new string[0];
 
                 MethodInvoker delDlgErrInfomation = null; 
@@ -836,14 +834,14 @@ namespace ViewerAllUser.Forms
                     // 復号化コードに一時ファイルを作る関係上、後尾25文字を足しこんでOCBとして扱う。
                     if ( wkstrBefFileListFull[i].Length + 25 >= 260)
                     {
-                        dumpStr("blnEncryptFile(): [" + wkstrBefFileListFull[i] + "] このファイルは260文字を超えます。無視");
+                        dumpStr("EncryptFile(): [" + wkstrBefFileListFull[i] + "] このファイルは260文字を超えます。無視");
                         try
                         {
                             System.IO.File.Delete( wkstrBefFileListFull[i] );
                         }
                         catch ( Exception e )
                         {
-                            dumpStr( "blnEncryptFile(): [" + wkstrBefFileListFull[i] + "] 削除失敗 例外[" + e.Message + "]");
+                            dumpStr( "EncryptFile(): [" + wkstrBefFileListFull[i] + "] 削除失敗 例外[" + e.Message + "]");
                         }
 
                         // dispFailList runs on its own thread and blocks there in ShowDialog. This
@@ -858,7 +856,7 @@ namespace ViewerAllUser.Forms
                                 Application.DoEvents();
                                 Thread.Sleep(100);
                             }
-                            dumpStr( "blnEncryptFile(): [" + wkstrBefFileListFull[i] + "] 画面表示した(Start)");
+                            dumpStr( "EncryptFile(): [" + wkstrBefFileListFull[i] + "] 画面表示した(Start)");
                         }
                        
                         // The delegate is built once and reused. Because it captures the loop
@@ -866,16 +864,14 @@ namespace ViewerAllUser.Forms
                         // of the current pass, so each call adds the current path.
                         if ( delDlgErrInfomation == null )
                         {
-                            MethodInvoker d = delegate()
+                            delDlgErrInfomation = delegate()
                             {
                                 if (frmFailList != null)
                                 {
                                     frmFailList.addMsg(wkstrBefFileListFull[i]);
-                                    dumpStr("blnEncryptFile(): [" + wkstrBefFileListFull[i] + "] 文字追加した");
+                                    dumpStr("EncryptFile(): [" + wkstrBefFileListFull[i] + "] 文字追加した");
                                 }
                             };
-
-                            delDlgErrInfomation = d;
                         }
                         // 入れすぎでフォームが壊れるかもしれないのでInvokeさせる。
                         this.Invoke ( delDlgErrInfomation );
@@ -927,7 +923,7 @@ namespace ViewerAllUser.Forms
         /// <summary>
         /// ccaCrypt.Netの復号化メインを呼び出します
         /// </summary>
-        private ccaCrypt.Net.ccaCryptNet.eReturnValue blnDecryptFile()
+        private ccaCrypt.Net.ccaCryptNet.eReturnValue DecryptFile()
         {
             //排他処理を前提に暗号化処理の為の変数を作る戻り値用そ初期化
             ccaCrypt.Net.ccaCryptNet.eReturnValue eRtn = ccaCrypt.Net.ccaCryptNet.eReturnValue.er_Unknown;
@@ -938,7 +934,7 @@ namespace ViewerAllUser.Forms
 
             try
             {
-                // Disabled for the run, as in blnEncryptFile.
+                // Disabled for the run, as in EncryptFile.
                 this.Enabled = false;
 
                 // 進捗画面を表示
